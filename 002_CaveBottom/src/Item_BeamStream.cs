@@ -1,0 +1,72 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using WVector2 = Microsoft.Xna.Framework.Vector2;
+using WRectangle = Microsoft.Xna.Framework.Rectangle;
+using System;
+using System.Collections.Generic;
+
+namespace CaveBottom
+{
+    /// <summary>
+    /// A stationary item. Update changes nothing, so the item stays at Position and plays
+    /// IdleAnimation.
+    /// </summary>
+    public class Item_BeamStream
+    {
+        public int Id;
+        public int PosX;
+        public int PosY;
+        public TileTexture IdleAnimation;
+        public Global.BeamStreamDirection Direction;
+
+        [ContentSerializerIgnore]
+        public WVector2 Position;
+        
+        [ContentSerializerIgnore]
+        public WRectangle localBounds = new WRectangle();
+        [ContentSerializerIgnore]
+        public AnimationPlayer sprite;
+        [ContentSerializerIgnore]
+        public List<Tile> levelTiles;
+        [ContentSerializerIgnore]
+        public int levelWidth;
+        [ContentSerializerIgnore]
+        public int levelHeight;
+        [ContentSerializerIgnore]
+        public int tileWidth = 40;
+        [ContentSerializerIgnore]
+        public int tileHeight = 40;
+
+        [ContentSerializerIgnore]
+        public WRectangle BoundingRectangle
+        {
+            get
+            {
+                int left = (int)Math.Round(Position.X - sprite.OriginAnimation.X);
+                int top = (int)Math.Round(Position.Y - sprite.OriginAnimation.Y);
+
+                // The rectangle is bottom-centred on Position. FrameWidth 30 and Height 20 at
+                // (100, 200) give (85, 180, 30, 20).
+                return new WRectangle((int)Position.X - (IdleAnimation.FrameWidth / 2), (int)Position.Y - IdleAnimation.Height, IdleAnimation.FrameWidth, IdleAnimation.Height);
+            }
+        }
+
+        public void Update(GameTime gameTime)
+        {
+            
+        }
+
+        /// <summary>
+        /// Always drawn; this class has no alive or collected flag.
+        /// </summary>
+        public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
+        {
+            sprite.PlayAnimation(IdleAnimation);            
+            sprite.Draw(gameTime, spriteBatch, Position, SpriteEffects.None, 0f, Global.normalColor, 1);
+        }
+    }
+}
