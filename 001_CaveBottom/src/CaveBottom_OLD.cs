@@ -691,9 +691,7 @@ namespace CaveBottom
             
             // Backgrounds are drawn without the camera matrix. Each one gets the camera position
             // from the previous frame, because ScrollCamera runs after this batch.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-            
-            graphics.GraphicsDevice.SamplerStates[0].MagFilter = TextureFilter.None;
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.PointClamp, null, null);
 
             for (int i = 0; i <= levels[0].Background.Count - 1; i++)
             {
@@ -710,7 +708,7 @@ namespace CaveBottom
             Matrix camX = Matrix.CreateTranslation(-cameraPositionXAxis, -cameraPositionYAxis, 0);
             // With Deferred sorting, sprites appear in call order. The layering is: behind,
             // ground, player, front, animated, enemies, doors, weather, then the fade on top.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, camX);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, camX);
                        
             // Behind
             foreach (var item in this.levelTilesBehind)

@@ -313,7 +313,7 @@ namespace CaveBottom
         {
             particles = new Particles();
             particles.startValue = 0.9f;
-            particles.CreateParticles(300, content, Global.ParticleChoice.Snowflakes);
+            particles.CreateParticles(300, content, Global.ParticleChoice.Normal);
         }
 
         private void LoadTileTextures()
@@ -846,7 +846,7 @@ namespace CaveBottom
                     Vector2 temp = player.Position;
                     temp.Y += 20;
                     player.Position = temp;
-                    Global.reverse = Global.Reverse.normal;
+                    Global.reverse = Global.Reverse.False;
                 }
 
                 UpdateEnemies(gameTime);
@@ -1304,12 +1304,8 @@ namespace CaveBottom
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             
             // Background
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-            // Point filtering must be set after Begin, because a SpriteBatch Begin with
-            // SaveStateMode.None resets sampler states.
-            ScreenManager.GraphicsDevice.SamplerStates[0].MagFilter = TextureFilter.Point;
-            ScreenManager.GraphicsDevice.SamplerStates[0].MinFilter = TextureFilter.Point;
-            ScreenManager.GraphicsDevice.SamplerStates[0].MipFilter = TextureFilter.Point;
+            // Point filtering keeps the pixel art sharp.
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.PointClamp, null, null);
 
             for (int i = 0; i <= levels[0].Background.Count - 1; i++)
             {
@@ -1323,12 +1319,8 @@ namespace CaveBottom
             ScrollCamera(spriteBatch.GraphicsDevice.Viewport);
             Matrix transform = Matrix.CreateTranslation(-cameraPositionXAxis, -cameraPositionYAxis, 0.0f);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, transform);
-           
             // May nice pixel textures, slowing down lags because of antialise factor
-            ScreenManager.GraphicsDevice.SamplerStates[0].MagFilter = TextureFilter.Point;
-            ScreenManager.GraphicsDevice.SamplerStates[0].MinFilter = TextureFilter.Point;
-            ScreenManager.GraphicsDevice.SamplerStates[0].MipFilter = TextureFilter.Point;
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.PointClamp, null, null, null, transform);
 
             
             foreach (Item_Reverser item in levels[0].Item_Reverser)
@@ -1486,11 +1478,8 @@ namespace CaveBottom
             spriteBatch.End();
 
             // Gameplay HUD
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
             // May nice pixel textures, slowing down lags because of antialise factor
-            ScreenManager.GraphicsDevice.SamplerStates[0].MagFilter = TextureFilter.Point;
-            ScreenManager.GraphicsDevice.SamplerStates[0].MinFilter = TextureFilter.Point;
-            ScreenManager.GraphicsDevice.SamplerStates[0].MipFilter = TextureFilter.Point;
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.PointClamp, null, null);
 
             string levelName = "Level: " + levels[0].Name;
             string deathCount = "DeathCount";

@@ -154,11 +154,11 @@ namespace CaveBottom
                 Vector2 textPosition = (viewportSize - textSize) / 2;
 
                 // Alpha follows TransitionAlpha, so the message fades in with the screen.
-                Color color = new Color(255, 255, 255, TransitionAlpha);
+                Color color = new Color(255, 255, 255, (int)TransitionAlpha);
                 
 
                 // Draw the text.
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 spriteBatch.DrawString(font, message, textPosition, color);
                 spriteBatch.End();
 

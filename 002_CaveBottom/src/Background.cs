@@ -81,15 +81,15 @@ namespace CaveBottom
 				// The modulo cycles through the textures, so tile n uses texture n % Length and
 				// the layer repeats endlessly. The orientation comes from the horizontalDraw
 				// argument, not the DrawHorizontal field.
-				spriteBatch.Draw(Textures[textureNumber0 % Textures.Length], new Vector2(textureXNumber, 0), null, Microsoft.Xna.Framework.Graphics.Color.White, 0f, new Vector2(0, 0), 1, SpriteEffects.None, 0);
+				spriteBatch.Draw(Textures[textureNumber0 % Textures.Length], new Vector2(textureXNumber, 0), null, Color.White, 0f, new Vector2(0, 0), 1, SpriteEffects.None, 0);
 
-				spriteBatch.Draw(Textures[textureNumber1 % Textures.Length], new Vector2(textureXNumber + textureWidth, 0), null, Microsoft.Xna.Framework.Graphics.Color.White, 0f, new Vector2(0, 0), 1, SpriteEffects.None, 0);
+				spriteBatch.Draw(Textures[textureNumber1 % Textures.Length], new Vector2(textureXNumber + textureWidth, 0), null, Color.White, 0f, new Vector2(0, 0), 1, SpriteEffects.None, 0);
 			}
 			else
 			{
-				spriteBatch.Draw(Textures[textureYNumber0 % Textures.Length], new Vector2(0, textureYNumber), null, Microsoft.Xna.Framework.Graphics.Color.White, 0f, new Vector2(0, 0), 1, SpriteEffects.None, 0);
+				spriteBatch.Draw(Textures[textureYNumber0 % Textures.Length], new Vector2(0, textureYNumber), null, Color.White, 0f, new Vector2(0, 0), 1, SpriteEffects.None, 0);
 
-				spriteBatch.Draw(Textures[textureYNumber1 % Textures.Length], new Vector2(0, textureYNumber + textureHeight), null, Microsoft.Xna.Framework.Graphics.Color.White, 0f, new Vector2(0, 0), 1, SpriteEffects.None, 0);
+				spriteBatch.Draw(Textures[textureYNumber1 % Textures.Length], new Vector2(0, textureYNumber + textureHeight), null, Color.White, 0f, new Vector2(0, 0), 1, SpriteEffects.None, 0);
 			}
 		}
 	}

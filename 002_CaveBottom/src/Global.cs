@@ -52,6 +52,7 @@ namespace CaveBottom
         {
             Blood = 0,
             Enemy_Crawler_Fragment = 1,
+            Normal = 2,
         }
 
         /// <summary>
