@@ -1184,6 +1184,10 @@ namespace CaveBottom
             {
                 door.Update(gameTime);
 
+                // A closed door opens when the player walks into it.
+                if (!door.Open && door.BoundingRectangle.Intersects(player.BoundingRectangle))
+                    door.IsOpening = true;
+
                 if (door.EnterRectangle.Intersects(player.BoundingRectangle) && player.IsAlive)
                 {
                     // Close doorFade
@@ -1539,12 +1543,10 @@ namespace CaveBottom
             }
 
             // Calculate how much of the level is displayed
-            float areaX = 16 * levelWidth - viewport.Width;
-            // The camera limit uses 16 pixels per tile, while tiles are placed using 40
-            // (tileWidth/tileHeight). Example: 32 columns on a 1280 wide viewport gives 16*32-1280
-            // = -768, so Clamp gets a max below its min of 0. Check how Clamp handles that before
-            // changing either number.
-            float areaY = 16 * levelHeight - viewport.Height;
+            float areaX = tileWidth * levelWidth - viewport.Width;
+            // A level no larger than the screen gives a limit of 0 or less, and the camera stays
+            // at 0.
+            float areaY = tileHeight * levelHeight - viewport.Height;
 
             cameraPositionXAxis = MathHelper.Clamp(cameraPositionXAxis + cameraMovementX, 0.0f, areaX);
             cameraPositionYAxis = MathHelper.Clamp(cameraPositionYAxis + cameraMovementY, 0.0f, areaY);

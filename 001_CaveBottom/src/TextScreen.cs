@@ -30,7 +30,7 @@ namespace CaveBottom
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
             spriteBatch.Begin();
-            spriteBatch.DrawString(ScreenManager.FontSmall, text, new Vector2(xPos, 80), Color.White * (TransitionAlpha / 255f));
+            spriteBatch.DrawString(ScreenManager.FontSmall, text, new Vector2(xPos, 130), Color.White * (TransitionAlpha / 255f));
             spriteBatch.End();
 
             base.Draw(gameTime);

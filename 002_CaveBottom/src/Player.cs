@@ -852,16 +852,16 @@ namespace CaveBottom
                                 Vector2 source = new Vector2(x * tileWidth, y * tileHeight);
 
                                 // If we just collide the player with a tile and this tile has an object to handle ...
-                                if (animTiles[Global.lastCollisionTileIndex].Id != 0)
+                                if (animTiles[Global.lastCollisionTileIndex - 1].Id != 0)
                                 {
                                     // Id 0 kills on box overlap alone; another Id kills only on a
                                     // per-pixel hit, and never if its AniPlayer has no
                                     // TileTexture.
-                                    if (this.animTiles[Global.lastCollisionTileIndex].AniPlayer.TileTexture != null)
+                                    if (this.animTiles[Global.lastCollisionTileIndex - 1].AniPlayer.TileTexture != null)
                                     {
                                         // The test always uses the idle texture at position,
                                         // whatever animation is playing.
-                                        if (Global.CheckPerPixel(this.idleAnimation.Texture, this.animTiles[Global.lastCollisionTileIndex].AniPlayer.TileTexture.Texture, position, source))
+                                        if (Global.CheckPerPixel(this.idleAnimation.Texture, this.animTiles[Global.lastCollisionTileIndex - 1].AniPlayer.TileTexture.Texture, position, source))
                                         {
                                             // And all he collides with is killing our poor guy.
                                             OnKilled(string.Empty);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -11,11 +12,15 @@ using Xunit;
 namespace CaveBottom.Tests
 {
     /// <summary>
-    /// A CaveBottom game run frame by frame in this process (under Xvfb), with saves in a fresh
-    /// folder and the trial answer that the Guide stand-in starts with.
+    /// The CaveBottom game run frame by frame in this process (under Xvfb), started over at its
+    /// first screen for each test, with saves in a fresh folder and the trial answer that the
+    /// Guide stand-in starts with. One game serves all tests: audio cannot start twice in one
+    /// process.
     /// </summary>
     internal sealed class GameHarness : IDisposable
     {
+        private static CaveBottom shared;
+
         public readonly CaveBottom Game;
 
         public GameHarness()
@@ -23,8 +28,23 @@ namespace CaveBottom.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "cavebottom-tests-" + Guid.NewGuid()));
             Guide.IsTrialMode = true;
             Global.DeathCount = 0;
-            Game = new CaveBottom();
-            Game.RunOneFrame();
+            Global.reverse = Global.Reverse.False;
+            Global.sharedSaveDevice = null;
+
+            if (shared == null)
+            {
+                shared = new CaveBottom();
+                shared.RunOneFrame();
+            }
+            else
+            {
+                foreach (GameScreen screen in shared.ScreenManager.GetScreens())
+                    shared.ScreenManager.RemoveScreen(screen);
+                foreach (SaveDevice device in shared.Components.OfType<SaveDevice>().ToArray())
+                    shared.Components.Remove(device);
+                shared.ScreenManager.AddScreen(new ValtavoScreen(0, 0), null);
+            }
+            Game = shared;
         }
 
         public ScreenManager Screens
@@ -74,9 +94,59 @@ namespace CaveBottom.Tests
             return Top<MainMenuScreen>();
         }
 
+        /// <summary>
+        /// New Game from the main menu, run until the level is on.
+        /// </summary>
+        public GameplayScreen NewGame()
+        {
+            ToMainMenu().HandleInput(Press(Keys.Enter));
+            RunUntil(() => Top<GameplayScreen>() != null && Top<GameplayScreen>().ScreenState == ScreenState.Active);
+            return Top<GameplayScreen>();
+        }
+
+        /// <summary>
+        /// Gives the screen these keys held for the given number of frames.
+        /// </summary>
+        public void Hold(GameScreen screen, int frames, params Keys[] keys)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                screen.HandleInput(Press(keys));
+                Game.RunOneFrame();
+            }
+        }
+
+        public static T Get<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        public static void Call(object target, string name, params object[] args)
+        {
+            target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+        }
+
+        public static Player PlayerOf(GameplayScreen screen)
+        {
+            return Get<Player>(screen, "player");
+        }
+
+        public static Level LevelOf(GameplayScreen screen)
+        {
+            return Get<Level[]>(screen, "levels")[0];
+        }
+
+        /// <summary>
+        /// Loads a level the way a door does, with the player at the cell.
+        /// </summary>
+        public static void Enter(GameplayScreen screen, string level, int x, int y)
+        {
+            Call(screen, "LoadLevel", level, x, y, Global.DoorDirection.Left, false);
+        }
+
         public void Dispose()
         {
-            Game.Dispose();
+            Guide.IsTrialMode = true;
         }
     }
 }
