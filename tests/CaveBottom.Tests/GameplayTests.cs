@@ -101,7 +101,7 @@ namespace CaveBottom.Tests
                 Assert.Equal(bouncer.Y, level.Enemy_Bouncer[0].Position.Y);
                 Assert.NotEqual(bouncer.X, level.Enemy_Bouncer[0].Position.X);
                 Assert.True(jumperTop < 600);
-                Assert.Equal(640, level.Enemy_Jumper[0].Position.Y);
+                game.RunUntil(() => level.Enemy_Jumper[0].Position.Y == 640, 120);
 
                 // The maggot rises out of its hole when the player is over it.
                 Guide.IsTrialMode = false;

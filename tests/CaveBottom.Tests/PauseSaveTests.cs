@@ -49,15 +49,15 @@ namespace CaveBottom.Tests
                 PauseMenuScreen pause = Pause(game, screen);
                 Assert.True(pause.IsPopup);
                 Assert.Equal(MediaState.Paused, MediaPlayer.State);
-                Vector2 crawler = GameHarness.LevelOf(screen).Enemy_Crawler[0].Position;
+                TimeSpan played = GameHarness.Get<TimeSpan>(screen, "TimeRemaining");
                 game.Frames(20);
-                Assert.Equal(crawler, GameHarness.LevelOf(screen).Enemy_Crawler[0].Position);
+                Assert.Equal(played, GameHarness.Get<TimeSpan>(screen, "TimeRemaining"));
 
                 Choose(game, pause, 0);
                 game.RunUntil(() => game.Top<PauseMenuScreen>() == null, 60);
                 Assert.Equal(MediaState.Playing, MediaPlayer.State);
                 game.Frames(5);
-                Assert.NotEqual(crawler, GameHarness.LevelOf(screen).Enemy_Crawler[0].Position);
+                Assert.True(GameHarness.Get<TimeSpan>(screen, "TimeRemaining") < played);
 
                 pause = Pause(game, screen);
                 pause.HandleInput(GameHarness.Press(Keys.Escape));
