@@ -48,9 +48,6 @@ namespace CaveBottom
         /// </summary>
         public override void LoadContent()
         {
-            if (content == null)
-                content = new ContentManager(ScreenManager.Game.Services, "Content");
-
             menuSound = ScreenManager.Game.Content.Load<SoundEffect>("Sound/Effects/menu_move");
             selectSound = ScreenManager.Game.Content.Load<SoundEffect>("Sound/Effects/menu_select");
         }

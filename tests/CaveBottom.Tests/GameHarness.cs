@@ -60,7 +60,17 @@ namespace CaveBottom.Tests
         public void Frames(int count)
         {
             for (int i = 0; i < count; i++)
-                Game.RunOneFrame();
+                Step();
+        }
+
+        /// <summary>
+        /// One frame of exactly one update: the clock is reset first, so a slow machine does not
+        /// make the game catch up with extra updates that the test's input would miss.
+        /// </summary>
+        private void Step()
+        {
+            Game.ResetElapsedTime();
+            Game.RunOneFrame();
         }
 
         /// <summary>
@@ -69,7 +79,7 @@ namespace CaveBottom.Tests
         public void RunUntil(Func<bool> condition, int maxFrames = 600)
         {
             for (int i = 0; i < maxFrames && !condition(); i++)
-                Game.RunOneFrame();
+                Step();
             Assert.True(condition(), "condition not reached in " + maxFrames + " frames");
         }
 
@@ -112,7 +122,7 @@ namespace CaveBottom.Tests
             for (int i = 0; i < frames; i++)
             {
                 screen.HandleInput(Press(keys));
-                Game.RunOneFrame();
+                Step();
             }
         }
 
