@@ -24,8 +24,8 @@ namespace CaveBottom
         protected ContentManager content;
 
         private readonly string menuTitle;
-        private readonly int xPos;
-        private readonly int yPos;
+        protected readonly int xPos;
+        protected readonly int yPos;
 
         protected IList<MenuEntry> MenuEntries
         {

@@ -9,13 +9,11 @@ namespace CaveBottom
     class TextScreen : MenuScreen
     {
         private readonly string text;
-        private readonly int xPos;
 
         public TextScreen(string text, int xPos, int yPos)
             : base("", xPos, yPos)
         {
             this.text = text;
-            this.xPos = xPos;
             IsPopup = true;
 
             MenuEntry continueMenuEntry = new MenuEntry("Continue");
