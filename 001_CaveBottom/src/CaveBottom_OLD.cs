@@ -291,11 +291,11 @@ namespace CaveBottom
         }
 
         /// <summary>
-        /// Puts the player's bottom centre under grid cell (startX, startY). The player object must
-        /// exist before this is called.
+        /// Creates the player and puts its bottom centre under grid cell (startX, startY).
         /// </summary>
         public void LoadPlayer(int startX, int startY)
         {
+            player = new Player(Content, levelTilesGround, levelTilesAnimated, levelHeight, levelWidth, levels[0].Doors, 99, levels[0].Enemy_Crawler, levels[0].Enemy_Circle, levels[0].Item_BeamStream, PlayerIndex.One);
             Vector2 temp = RectangleExtensions.GetBottomCenter(GetBoundsPlayer(startX, startY));
             player.Position = temp;      
         }
@@ -883,8 +883,8 @@ namespace CaveBottom
             }
 
             //LevelWidth                     
-            float maxCameraPositionX = ((16 * levelWidth) - viewport.Width);
-            float maxCameraPositionY = ((16 * levelHeight) - viewport.Height);
+            float maxCameraPositionX = ((tileWidth * levelWidth) - viewport.Width);
+            float maxCameraPositionY = ((tileHeight * levelHeight) - viewport.Height);
 
             //Calculate new position
             cameraPositionXAxis = MathHelper.Clamp(cameraPositionXAxis + cameraMovementXAxis,

@@ -58,6 +58,9 @@ namespace CaveBottom
         public int localPlayerStartPosY;
         private float cameraPositionXAxis;
         private float cameraPositionYAxis;
+        // The player's bottom at the end of the last UpdateItems. Only a player whose bottom was
+        // not below a moving block's bottom stands on it, so bumping it from below does not.
+        private float prevBottom;
         private int levelWidth;
         private int levelHeight;
         public string localLevel = string.Empty;
@@ -915,10 +918,9 @@ namespace CaveBottom
                 if (gamePadState.IsButtonDown(Buttons.DPadLeft) || keyboardState.IsKeyDown(Keys.Left))
                     player.Rotation = -3.14f;
 
-                // Respawn triggers on X, but the edge check looks at Z in previousKeyboardState,
-                // and previousKeyboardState is never updated after construction. Holding X can
-                // therefore repeat the respawn every frame while the player is dead.
-                if ((keyboardState.IsKeyDown(Keys.X) && previousKeyboardState.IsKeyUp(Keys.Z)) ||
+                // Respawn triggers on a new press of X on the keyboard, so X held while dying
+                // does not respawn at once; the gamepad's X respawns while it is held.
+                if ((keyboardState.IsKeyDown(Keys.X) && previousKeyboardState.IsKeyUp(Keys.X)) ||
                     gamePadState.IsButtonDown(Buttons.X))
                 {
                     if(!player.IsAlive)
@@ -938,14 +940,11 @@ namespace CaveBottom
 
             }
 
-            
+            previousKeyboardState = keyboardState;
         }
 
         private void UpdateItems(GameTime gameTime)
         {
-            // prevBottom is local and starts at 0 on every call, so the comparison below is always
-            // true. Touching a block from above or below therefore counts as standing on it.
-            float prevBottom = 0.0f;
             Rectangle playerBounds = player.BoundingRectangle;
 
             foreach (Item_Reverser item in levels[0].Item_Reverser)

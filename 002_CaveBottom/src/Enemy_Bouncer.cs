@@ -90,10 +90,11 @@ namespace CaveBottom
 
                 // The integer half-width, signed by Direction, marks the leading edge. With Width
                 // 30, Direction 1 and X 100 this is 115, so tileX is 2 - 1 = 1 and the tile
-                // checked ahead is column 2.
+                // checked ahead is column 2. The bottom edge is exclusive, hence the -1: feet at
+                // 640 stand in row 15, so the floor row 16 under them is not an obstacle.
                 float halfBowWidth = Position.X + (localBounds.Width / 2 * (int)Direction);
                 int tileX = (int)Math.Floor(halfBowWidth / tileWidth) - (int)Direction;
-                int tileY = (int)Math.Floor(Position.Y / tileHeight);
+                int tileY = (int)Math.Floor((Position.Y - 1) / tileHeight);
 
                 // The enemy does not move while waiting, and Direction flips only on the frame
                 // WaitTime reaches zero. If MaxWaitTime is zero or less, a blocked enemy stays put

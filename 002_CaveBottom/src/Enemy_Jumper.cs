@@ -153,7 +153,7 @@ namespace CaveBottom
             // Apply Physics
             ApplyPhysics(gameTime);
 
-            if (isJumping)
+            if (!isOnGround)
             {
                 sprite.PlayAnimation(JumpAnimation);
             }
@@ -282,7 +282,7 @@ namespace CaveBottom
                                 }
 
                                 // Ignore platforms, unless we are on the ground.
-                                if (collision == Global.TileCollision.Impassable && IsOnGround)
+                                if (IsOnGround)
                                 {
                                     // Resolve the collision along the Y axis.
                                     Position = new WVector2(Position.X, Position.Y + depth.Y); 
@@ -336,7 +336,7 @@ namespace CaveBottom
         {
             if (IsAlive)
             {
-                if (isJumping)
+                if (!isOnGround)
                 {
                     sprite.PlayAnimation(JumpAnimation);
                 }

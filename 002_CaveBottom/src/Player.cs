@@ -795,7 +795,7 @@ namespace CaveBottom
 
                                 /* Ignore platforms, unless we are on the ground. */
                                 // Resolve the collision along the Y axis.
-                                if (collision == Global.TileCollision.Impassable)
+                                if (collision == Global.TileCollision.Impassable || isOnGround)
                                 {
                                     // if we were going up, cancel the jump if not on the ground anymore...
                                     if (depth.Y > 0 && !isOnGround)
@@ -899,7 +899,11 @@ namespace CaveBottom
         /// <param name="nulla">Not used.</param>
         public void OnKilled(string nulla)
         {
-            // Each call counts one death.
+            // A player who is already dead is not killed again, so each death counts once even
+            // when several deadly tiles or enemies touch him in the same frame.
+            if (!isAlive)
+                return;
+
             Global.DeathCount++;
             isAlive = false;
             sprite.PlayAnimation(dieAnimation);

@@ -89,6 +89,7 @@ namespace CaveBottom.Tests
 
                 GameHarness.Enter(screen, "Levels/TheDeepCave_04", 2, 15);
                 Level level = GameHarness.LevelOf(screen);
+                level.Enemy_Bouncer[0].Position = new Vector2(660, 640);
                 Vector2 circle = level.Enemy_Circle[0].Position;
                 Vector2 bouncer = level.Enemy_Bouncer[0].Position;
                 float jumperTop = level.Enemy_Jumper[0].Position.Y;
@@ -164,6 +165,15 @@ namespace CaveBottom.Tests
                 Assert.True(block.Position.X > 340);
                 Assert.True(System.Math.Abs(player.Position.X - block.Position.X) < 20);
                 Assert.Equal(block.BoundingRectangle.Top, player.BoundingRectangle.Bottom);
+
+                // Bumping the block from below does not stand the player on it.
+                player.Position = new Vector2(block.Position.X, block.BoundingRectangle.Bottom + 40);
+                player.Velocity = Vector2.Zero;
+                game.Frames(1);
+                player.Velocity = new Vector2(0, -800);
+                game.Frames(1);
+                Assert.False(player.IsOnGround);
+                Assert.True(player.BoundingRectangle.Top >= block.BoundingRectangle.Bottom);
             }
         }
 

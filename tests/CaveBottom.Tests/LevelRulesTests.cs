@@ -70,6 +70,31 @@ namespace CaveBottom.Tests
         }
 
         [Fact]
+        public void ThePlayerAndAJumperLandOnAPlatformFromAbove()
+        {
+            using (GameHarness game = new GameHarness())
+            {
+                GameplayScreen screen = game.NewGame();
+                Player player = GameHarness.PlayerOf(screen);
+                player.Position = new Vector2(980, 480);
+                game.Frames(1);
+                game.RunUntil(() => player.IsOnGround, 60);
+                Assert.Equal(520, player.Position.Y);
+            }
+
+            TileTexture frame = new TileTexture { FrameWidth = 40, Height = 40 };
+            Enemy_Jumper jumper = new Enemy_Jumper
+            {
+                IdleAnimation = frame, JumpAnimation = frame, Position = new Vector2(20, 40), levelWidth = 1, levelHeight = 3,
+                levelTiles = new List<Tile> { new Tile { Id = 2, Position = new Vector2(0, 2), Collision = Global.TileCollision.Platform } },
+            };
+            for (int i = 0; i < 30; i++)
+                jumper.Update(new GameTime(System.TimeSpan.Zero, System.TimeSpan.FromSeconds(1 / 60.0)));
+            Assert.True(jumper.IsOnGround);
+            Assert.Equal(80, jumper.Position.Y);
+        }
+
+        [Fact]
         public void AClosedDoorIsEnteredOnlyOnceItHasOpened()
         {
             Door door = new Door { PosX = 2, PosY = 3, NotVisible = false };
