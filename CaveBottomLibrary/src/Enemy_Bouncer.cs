@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using WVector2 = Microsoft.Xna.Framework.Vector2;
-using WRectangle = Microsoft.Xna.Framework.Rectangle;
 using System;
 using System.Collections.Generic;
 
@@ -28,12 +26,12 @@ namespace CaveBottom
         [ContentSerializerIgnore]
         public bool IsAlive;
         [ContentSerializerIgnore]
-        public WVector2 Position;
+        public Vector2 Position;
 
         [ContentSerializerIgnore]
         public float WaitTime;
         [ContentSerializerIgnore]
-        public WRectangle localBounds = new WRectangle();
+        public Rectangle localBounds = new Rectangle();
         [ContentSerializerIgnore]
         public AnimationPlayer sprite;
         [ContentSerializerIgnore]
@@ -54,7 +52,7 @@ namespace CaveBottom
         public float hurtAnimationTime = 200;
 
         [ContentSerializerIgnore]
-        public WRectangle BoundingRectangle
+        public Rectangle BoundingRectangle
         {
             get
             {
@@ -64,7 +62,7 @@ namespace CaveBottom
 
                 // Position is the sprite's bottom-centre. With FrameWidth 40 and Height 40 at
                 // (100, 200), this gives the rectangle (80, 160, 40, 40).
-                return new WRectangle((int)Position.X - (RunAnimation.FrameWidth / 2), (int)Position.Y - RunAnimation.Height, RunAnimation.FrameWidth, RunAnimation.Height);
+                return new Rectangle((int)Position.X - (RunAnimation.FrameWidth / 2), (int)Position.Y - RunAnimation.Height, RunAnimation.FrameWidth, RunAnimation.Height);
             }
         }
 
@@ -120,7 +118,7 @@ namespace CaveBottom
                     else
                     {
                         // Move in the current direction.
-                        WVector2 velocity = new WVector2((int)Direction * MoveSpeed * elapsed, 0.0f);
+                        Vector2 velocity = new Vector2((int)Direction * MoveSpeed * elapsed, 0.0f);
                         // Velocity is scaled by elapsed seconds, so MoveSpeed is in pixels per
                         // second.
                         Position += velocity;

@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using WVector2 = Microsoft.Xna.Framework.Vector2;
-using WRectangle = Microsoft.Xna.Framework.Rectangle;
 using System;
 using System.Collections.Generic;
 
@@ -57,12 +55,12 @@ namespace CaveBottom
         [ContentSerializerIgnore]
         public bool IsAlive;
         [ContentSerializerIgnore]
-        public WVector2 Position;
+        public Vector2 Position;
 
         [ContentSerializerIgnore]
         public float WaitTime;
         [ContentSerializerIgnore]
-        public WRectangle localBounds = new WRectangle();
+        public Rectangle localBounds = new Rectangle();
         [ContentSerializerIgnore]
         public AnimationPlayer sprite;
         [ContentSerializerIgnore]
@@ -90,7 +88,7 @@ namespace CaveBottom
         float jumpTime;
 
         [ContentSerializerIgnore]
-        WVector2 velocity;
+        Vector2 velocity;
         [ContentSerializerIgnore]
         bool isOnGround;
         /// <summary>
@@ -113,7 +111,7 @@ namespace CaveBottom
         }
 
         [ContentSerializerIgnore]
-        public WVector2 Velocity
+        public Vector2 Velocity
         {
             get { return velocity; }
             set { velocity = value; }
@@ -122,14 +120,14 @@ namespace CaveBottom
         /// Gets a rectangle which bounds this enemy in world space.
         /// </summary>
         [ContentSerializerIgnore]
-        public WRectangle BoundingRectangle
+        public Rectangle BoundingRectangle
         {
             get
             {
                 int left = (int)Math.Round(Position.X - sprite.OriginAnimation.X);
                 int top = (int)Math.Round(Position.Y - sprite.OriginAnimation.Y);
 
-                return new WRectangle((int)Position.X - (IdleAnimation.FrameWidth / 2), (int)Position.Y - IdleAnimation.Height, IdleAnimation.FrameWidth, IdleAnimation.Height);
+                return new Rectangle((int)Position.X - (IdleAnimation.FrameWidth / 2), (int)Position.Y - IdleAnimation.Height, IdleAnimation.FrameWidth, IdleAnimation.Height);
             }
         }
 
@@ -172,7 +170,7 @@ namespace CaveBottom
         {
             float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-            WVector2 previousPosition = Position;
+            Vector2 previousPosition = Position;
 
             // Base velocity is a combination of horizontal movement control and
             // acceleration downward due to gravity.
@@ -186,7 +184,7 @@ namespace CaveBottom
             Position += velocity * elapsed;
             // Positions are whole pixels. At 60 frames per second, a speed under about 30 pixels
             // per second rounds to no movement, which the check below then treats as stopped.
-            Position = new WVector2((float)Math.Round(Position.X), (float)Math.Round(Position.Y));
+            Position = new Vector2((float)Math.Round(Position.X), (float)Math.Round(Position.Y));
 
             // If the enemy is now colliding with the level, separate them.
             HandleCollisions(gameTime);
@@ -242,7 +240,7 @@ namespace CaveBottom
         private void HandleCollisions(GameTime gameTime)
         {
             // Get the enemy's bounding rectangle and find neighboring tiles.
-            WRectangle bounds = BoundingRectangle;
+            Rectangle bounds = BoundingRectangle;
             // Ceiling minus one keeps an edge that lies exactly on a tile line out of the next
             // tile. A Right of 80 with 40-pixel tiles gives rightTile 1.
             int leftTile = (int)Math.Floor((float)bounds.Left / tileWidth);
@@ -263,9 +261,9 @@ namespace CaveBottom
                     if (collision != Global.TileCollision.Passable)
                     {
                         // Determine collision depth (with direction) and magnitude.
-                        WRectangle tileBounds = GetBounds(x, y);
-                        WVector2 depth = RectangleExtensions.GetIntersectionDepth(bounds, tileBounds);
-                        if (depth != WVector2.Zero)
+                        Rectangle tileBounds = GetBounds(x, y);
+                        Vector2 depth = RectangleExtensions.GetIntersectionDepth(bounds, tileBounds);
+                        if (depth != Vector2.Zero)
                         {
                             float absDepthX = Math.Abs(depth.X);
                             float absDepthY = Math.Abs(depth.Y);
@@ -285,7 +283,7 @@ namespace CaveBottom
                                 if (IsOnGround)
                                 {
                                     // Resolve the collision along the Y axis.
-                                    Position = new WVector2(Position.X, Position.Y + depth.Y); 
+                                    Position = new Vector2(Position.X, Position.Y + depth.Y); 
 
                                     // Perform further collisions with the new bounds.
                                     bounds = BoundingRectangle;
@@ -300,7 +298,7 @@ namespace CaveBottom
                                     }
 
                                     // Resolve the collision along the Y axis.
-                                    Position = new WVector2(Position.X, Position.Y + depth.Y);                                  
+                                    Position = new Vector2(Position.X, Position.Y + depth.Y);                                  
 
                                     // Perform further collisions with the new bounds.
                                     bounds = BoundingRectangle;
@@ -309,7 +307,7 @@ namespace CaveBottom
                             else if (collision == Global.TileCollision.Impassable)
                             {
                                 // Resolve the collision along the X axis.
-                                Position = new WVector2(Position.X + depth.X, Position.Y);
+                                Position = new Vector2(Position.X + depth.X, Position.Y);
 
                                 // Perform further collisions with the new bounds.
                                 bounds = BoundingRectangle;
@@ -326,10 +324,10 @@ namespace CaveBottom
         /// <summary>
         /// Gets the bounding rectangle of a tile in world space.
         /// </summary>        
-        public WRectangle GetBounds(int x, int y)
+        public Rectangle GetBounds(int x, int y)
         {
             // With 40-pixel tiles, tile (2, 3) is (80, 120, 40, 40).
-            return new WRectangle(x * tileWidth, y * tileHeight, tileWidth, tileHeight);
+            return new Rectangle(x * tileWidth, y * tileHeight, tileWidth, tileHeight);
         }
 
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)

@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using WVector2 = Microsoft.Xna.Framework.Vector2;
-using WRectangle = Microsoft.Xna.Framework.Rectangle;
 using System;
 using System.Collections.Generic;
 
@@ -34,7 +32,7 @@ namespace CaveBottom
         public TileTexture RunAnimation;
 
         [ContentSerializerIgnore]
-        public WVector2 Position;
+        public Vector2 Position;
         
         [ContentSerializerIgnore]
         public int maxPosY;
@@ -45,7 +43,7 @@ namespace CaveBottom
         [ContentSerializerIgnore]
         public float WaitTime;
         [ContentSerializerIgnore]
-        public WRectangle localBounds = new WRectangle();
+        public Rectangle localBounds = new Rectangle();
         [ContentSerializerIgnore]
         public AnimationPlayer sprite;
         [ContentSerializerIgnore]
@@ -64,7 +62,7 @@ namespace CaveBottom
         /// Gets a rectangle which bounds this enemy in world space.
         /// </summary>
         [ContentSerializerIgnore]
-        public WRectangle BoundingRectangle
+        public Rectangle BoundingRectangle
         {
             get
             {
@@ -72,7 +70,7 @@ namespace CaveBottom
                 int top = (int)Math.Round(Position.Y - sprite.OriginAnimation.Y);
 
                 // The same bottom-centred rectangle the other enemies use.
-                return new WRectangle((int)Position.X - (RunAnimation.FrameWidth / 2), (int)Position.Y - RunAnimation.Height, RunAnimation.FrameWidth, RunAnimation.Height);
+                return new Rectangle((int)Position.X - (RunAnimation.FrameWidth / 2), (int)Position.Y - RunAnimation.Height, RunAnimation.FrameWidth, RunAnimation.Height);
             }
         }
 
@@ -95,7 +93,7 @@ namespace CaveBottom
                 }
                 
                 // MoveSpeed is in pixels per second.
-                WVector2 velocity = new WVector2(0, direction * MoveSpeed * elapsed);
+                Vector2 velocity = new Vector2(0, direction * MoveSpeed * elapsed);
                 Position += velocity;            
             }
         }

@@ -4,8 +4,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using WVector2 = Microsoft.Xna.Framework.Vector2;
-using WRectangle = Microsoft.Xna.Framework.Rectangle;
 using System;
 using System.Collections.Generic;
 
@@ -24,10 +22,10 @@ namespace CaveBottom
         public Global.BeamStreamDirection Direction;
 
         [ContentSerializerIgnore]
-        public WVector2 Position;
+        public Vector2 Position;
         
         [ContentSerializerIgnore]
-        public WRectangle localBounds = new WRectangle();
+        public Rectangle localBounds = new Rectangle();
         [ContentSerializerIgnore]
         public AnimationPlayer sprite;
         [ContentSerializerIgnore]
@@ -42,7 +40,7 @@ namespace CaveBottom
         public int tileHeight = 40;
 
         [ContentSerializerIgnore]
-        public WRectangle BoundingRectangle
+        public Rectangle BoundingRectangle
         {
             get
             {
@@ -51,7 +49,7 @@ namespace CaveBottom
 
                 // The rectangle is bottom-centred on Position. FrameWidth 30 and Height 20 at
                 // (100, 200) give (85, 180, 30, 20).
-                return new WRectangle((int)Position.X - (IdleAnimation.FrameWidth / 2), (int)Position.Y - IdleAnimation.Height, IdleAnimation.FrameWidth, IdleAnimation.Height);
+                return new Rectangle((int)Position.X - (IdleAnimation.FrameWidth / 2), (int)Position.Y - IdleAnimation.Height, IdleAnimation.FrameWidth, IdleAnimation.Height);
             }
         }
 
