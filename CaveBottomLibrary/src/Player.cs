@@ -1,7 +1,3 @@
-#define XD_EXTENSIONS
-#define XD_PLAYER
-#define XD_INIMIGO
-
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;

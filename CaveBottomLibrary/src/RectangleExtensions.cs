@@ -1,7 +1,3 @@
-#define XND_EXTENSIONS
-#define XND_PLAYER
-#define XND_INIMIGO
-
 using Microsoft.Xna.Framework;
 using System;
 
