@@ -296,8 +296,7 @@ namespace CaveBottom
         public void LoadPlayer(int startX, int startY)
         {
             player = new Player(Content, levelTilesGround, levelTilesAnimated, levelHeight, levelWidth, levels[0].Doors, 99, levels[0].Enemy_Crawler, levels[0].Enemy_Circle, levels[0].Item_BeamStream, PlayerIndex.One);
-            Vector2 temp = RectangleExtensions.GetBottomCenter(GetBoundsPlayer(startX, startY));
-            player.Position = temp;      
+            player.Position = RectangleExtensions.GetBottomCenter(GetBoundsPlayer(startX, startY));
         }
 
         /// <summary>
@@ -715,15 +714,12 @@ namespace CaveBottom
             {
                 if (levels[0].TileTexture.ContainsKey(item.Id))
                 {
-                    float multX = 1f;
-                    float multY = 1f;
-
                     if (levels[0].TileTexture[item.Id].IsAnimated == false)
                     {
                         // Tile grid cell times the tile's own Width/Height gives the pixel
                         // position. The source rectangle picks the tile out of its sheet.
                         spriteBatch.Draw(levels[0].TileTexture[item.Id].Texture, new Vector2(item.Position.X * levels[0].TileTexture[item.Id].Width, item.Position.Y * levels[0].TileTexture[item.Id].Height),
-                                            new Rectangle(levels[0].TileTexture[item.Id].PosX, levels[0].TileTexture[item.Id].PosY, levels[0].TileTexture[item.Id].Width, levels[0].TileTexture[item.Id].Height), Color.White, 0f, Vector2.Zero, new Vector2(multX, multY), SpriteEffects.None, 0f);
+                                            new Rectangle(levels[0].TileTexture[item.Id].PosX, levels[0].TileTexture[item.Id].PosY, levels[0].TileTexture[item.Id].Width, levels[0].TileTexture[item.Id].Height), Color.White, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, 0f);
                     }
                     else
                     {
@@ -740,13 +736,10 @@ namespace CaveBottom
             {
                 if (levels[0].TileTexture.ContainsKey(item.Id))
                 {
-                    float multX = 1f;
-                    float multY = 1f;
-
                     if (levels[0].TileTexture[item.Id].IsAnimated == false)
                     {
                         spriteBatch.Draw(levels[0].TileTexture[item.Id].Texture, new Vector2(item.Position.X * levels[0].TileTexture[item.Id].Width, item.Position.Y * levels[0].TileTexture[item.Id].Height),
-                                            new Rectangle(levels[0].TileTexture[item.Id].PosX, levels[0].TileTexture[item.Id].PosY, levels[0].TileTexture[item.Id].Width, levels[0].TileTexture[item.Id].Height), Color.White, 0f, Vector2.Zero, new Vector2(multX, multY), SpriteEffects.None, 0f);
+                                            new Rectangle(levels[0].TileTexture[item.Id].PosX, levels[0].TileTexture[item.Id].PosY, levels[0].TileTexture[item.Id].Width, levels[0].TileTexture[item.Id].Height), Color.White, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, 0f);
                     }
                     else
                     {                     
@@ -764,13 +757,10 @@ namespace CaveBottom
             {
                 if (levels[0].TileTexture.ContainsKey(item.Id))
                 {
-                    float multX = 1f;
-                    float multY = 1f;
-
                     if (levels[0].TileTexture[item.Id].IsAnimated == false)
                     {
                         spriteBatch.Draw(levels[0].TileTexture[item.Id].Texture, new Vector2(item.Position.X * levels[0].TileTexture[item.Id].Width, item.Position.Y * levels[0].TileTexture[item.Id].Height),
-                                            new Rectangle(levels[0].TileTexture[item.Id].PosX, levels[0].TileTexture[item.Id].PosY, levels[0].TileTexture[item.Id].Width, levels[0].TileTexture[item.Id].Height), Color.White, 0f, Vector2.Zero, new Vector2(multX, multY), SpriteEffects.None, 0f);
+                                            new Rectangle(levels[0].TileTexture[item.Id].PosX, levels[0].TileTexture[item.Id].PosY, levels[0].TileTexture[item.Id].Width, levels[0].TileTexture[item.Id].Height), Color.White, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, 0f);
                     }
                     else
                     {
@@ -785,13 +775,10 @@ namespace CaveBottom
             {
                 if (levels[0].TileTexture.ContainsKey(item.Id))
                 {
-                    float multX = 1f;
-                    float multY = 1f;
-
                     if (levels[0].TileTexture[item.Id].IsAnimated == false)
                     {
                         spriteBatch.Draw(levels[0].TileTexture[item.Id].Texture, new Vector2(item.Position.X * levels[0].TileTexture[item.Id].Width, item.Position.Y * levels[0].TileTexture[item.Id].Height),
-                                            new Rectangle(levels[0].TileTexture[item.Id].PosX, levels[0].TileTexture[item.Id].PosY, levels[0].TileTexture[item.Id].Width, levels[0].TileTexture[item.Id].Height), Color.White, 0f, Vector2.Zero, new Vector2(multX, multY), SpriteEffects.None, 0f);
+                                            new Rectangle(levels[0].TileTexture[item.Id].PosX, levels[0].TileTexture[item.Id].PosY, levels[0].TileTexture[item.Id].Width, levels[0].TileTexture[item.Id].Height), Color.White, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, 0f);
                     }
                     else
                     {

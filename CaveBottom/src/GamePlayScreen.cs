@@ -592,9 +592,7 @@ namespace CaveBottom
             // items and the doors are handed to the player.
             player = new Player(content, levelTilesGround, levelTilesAnimated, levelHeight, levelWidth, levels[0].Doors, 99, levels[0].Enemy_Crawler,levels[0].Enemy_Circle,levels[0].Item_BeamStream, ControllingPlayer);
 
-            Vector2 centerBottom = GetBoundsPlayer(startX,startY).GetBottomCenter();
-
-            player.Position = centerBottom;
+            player.Position = GetBoundsPlayer(startX,startY).GetBottomCenter();
 
             // Reverse gravity (-1) flips the sprite vertically. Both states also set
             // FlipHorizontally.
@@ -1348,8 +1346,6 @@ namespace CaveBottom
             }
 
             
-            float scaleTexture = 1.0f;
-            float scaleTexture2 = 1.0f;
             // Draw order sets the layering: behind tiles, then player, ground, most enemies, front
             // tiles, animated layer, and finally particles, blocks, circles, worms and doors on
             // top.
@@ -1360,7 +1356,7 @@ namespace CaveBottom
 
                     if (!levels[0].TileTexture[Da_Tile.Id].IsAnimated)
                     {
-                        spriteBatch.Draw(levels[0].TileTexture[Da_Tile.Id].Texture, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].Width, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), new Rectangle(levels[0].TileTexture[Da_Tile.Id].PosX, levels[0].TileTexture[Da_Tile.Id].PosY, levels[0].TileTexture[Da_Tile.Id].Width, levels[0].TileTexture[Da_Tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), new Vector2(scaleTexture, scaleTexture2), SpriteEffects.None, 0.0f);
+                        spriteBatch.Draw(levels[0].TileTexture[Da_Tile.Id].Texture, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].Width, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), new Rectangle(levels[0].TileTexture[Da_Tile.Id].PosX, levels[0].TileTexture[Da_Tile.Id].PosY, levels[0].TileTexture[Da_Tile.Id].Width, levels[0].TileTexture[Da_Tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), Vector2.One, SpriteEffects.None, 0.0f);
                     }
                     else
                     {
@@ -1381,7 +1377,7 @@ namespace CaveBottom
 
                     if (!levels[0].TileTexture[Da_Tile.Id].IsAnimated)
                     {
-                        spriteBatch.Draw(levels[0].TileTexture[Da_Tile.Id].Texture, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].Width, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), new Rectangle(levels[0].TileTexture[Da_Tile.Id].PosX, levels[0].TileTexture[Da_Tile.Id].PosY, levels[0].TileTexture[Da_Tile.Id].Width, levels[0].TileTexture[Da_Tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), new Vector2(scaleTexture, scaleTexture2), SpriteEffects.None, 0.0f);
+                        spriteBatch.Draw(levels[0].TileTexture[Da_Tile.Id].Texture, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].Width, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), new Rectangle(levels[0].TileTexture[Da_Tile.Id].PosX, levels[0].TileTexture[Da_Tile.Id].PosY, levels[0].TileTexture[Da_Tile.Id].Width, levels[0].TileTexture[Da_Tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), Vector2.One, SpriteEffects.None, 0.0f);
                     }
                     else
                     {
@@ -1406,8 +1402,6 @@ namespace CaveBottom
                 enemy.Draw(gameTime, spriteBatch);
             }
 
-            float scaleTexture3 = 1.0f;
-            float scaleTexture4 = 1.0f;
             foreach (Tile Da_Tile in levelTilesInfront)
             {
                 if (levels[0].TileTexture.ContainsKey(Da_Tile.Id))
@@ -1415,7 +1409,7 @@ namespace CaveBottom
 
                     if (!levels[0].TileTexture[Da_Tile.Id].IsAnimated)
                     {
-                        spriteBatch.Draw(levels[0].TileTexture[Da_Tile.Id].Texture, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].Width, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), new Rectangle(levels[0].TileTexture[Da_Tile.Id].PosX, levels[0].TileTexture[Da_Tile.Id].PosY, levels[0].TileTexture[Da_Tile.Id].Width, levels[0].TileTexture[Da_Tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), new Vector2(scaleTexture3, scaleTexture4), SpriteEffects.None, 0.0f);
+                        spriteBatch.Draw(levels[0].TileTexture[Da_Tile.Id].Texture, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].Width, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), new Rectangle(levels[0].TileTexture[Da_Tile.Id].PosX, levels[0].TileTexture[Da_Tile.Id].PosY, levels[0].TileTexture[Da_Tile.Id].Width, levels[0].TileTexture[Da_Tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), Vector2.One, SpriteEffects.None, 0.0f);
                     }
                     else
                     {
@@ -1426,8 +1420,6 @@ namespace CaveBottom
             }
 
             
-            float scaleTexture5 = 1.0f;
-            float scaleTexture6 = 1.0f;
             foreach (Tile Da_Tile in levelTilesAnimated)
             {
                 if (levels[0].TileTexture.ContainsKey(Da_Tile.Id))
@@ -1435,7 +1427,7 @@ namespace CaveBottom
 
                     if (!levels[0].TileTexture[Da_Tile.Id].IsAnimated)
                     {
-                        spriteBatch.Draw(levels[0].TileTexture[Da_Tile.Id].Texture, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].Width, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), new Rectangle(levels[0].TileTexture[Da_Tile.Id].PosX, levels[0].TileTexture[Da_Tile.Id].PosY, levels[0].TileTexture[Da_Tile.Id].Width, levels[0].TileTexture[Da_Tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), new Vector2(scaleTexture5, scaleTexture6), SpriteEffects.None, 0.0f);
+                        spriteBatch.Draw(levels[0].TileTexture[Da_Tile.Id].Texture, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].Width, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), new Rectangle(levels[0].TileTexture[Da_Tile.Id].PosX, levels[0].TileTexture[Da_Tile.Id].PosY, levels[0].TileTexture[Da_Tile.Id].Width, levels[0].TileTexture[Da_Tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), Vector2.One, SpriteEffects.None, 0.0f);
                     }
                     else
                     {

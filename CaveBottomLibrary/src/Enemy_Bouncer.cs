@@ -56,10 +56,6 @@ namespace CaveBottom
         {
             get
             {
-                int left = (int)Math.Round(Position.X - sprite.OriginAnimation.X);
-                int top = (int)Math.Round(Position.Y - sprite.OriginAnimation.Y);
-
-
                 // Position is the sprite's bottom-centre. With FrameWidth 40 and Height 40 at
                 // (100, 200), this gives the rectangle (80, 160, 40, 40).
                 return new Rectangle((int)Position.X - (RunAnimation.FrameWidth / 2), (int)Position.Y - RunAnimation.Height, RunAnimation.FrameWidth, RunAnimation.Height);

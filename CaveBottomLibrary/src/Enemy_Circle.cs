@@ -71,10 +71,6 @@ namespace CaveBottom
         {
             get
             {
-                //Center the Animation
-                double actionX = Math.Round(Position.X - sprite.OriginAnimation.X); //Left Boudning
-                double actionY = Math.Round(Position.Y - sprite.OriginAnimation.Y); //Top Boudnig (Searching)
-
                 return new Rectangle(
                 (int)Position.X - RunAnimation.FrameWidth / 2, //Left
                 (int)Position.Y - RunAnimation.Height, //Top

@@ -92,10 +92,6 @@ namespace CaveBottom
         {
             get
             {
-                //Center the Animation
-                double actionX = Math.Round(Position.X - sprite.OriginAnimation.X); //Left Boudning
-                double actionY = Math.Round(Position.Y - sprite.OriginAnimation.Y); //Top Boudnig (Searching)
-
                 // Position is the bottom centre of the hitbox. For example, FrameWidth 40, Height
                 // 40 and Position (100, 200) give a rectangle at (80, 160) that is 40 by 40.
                 return new Rectangle(

@@ -81,11 +81,8 @@ namespace CaveBottom
         {
             get
             {
-                int left = (int)Math.Round(Position.X - sprite.OriginAnimation.X);
-                int top = (int)Math.Round(Position.Y - sprite.OriginAnimation.Y);
-
                 // Same bottom-centre box as the drawn sprite, so collision matches what the player
-                // sees; left and top are computed but not used.
+                // sees.
                 return new Rectangle((int)Position.X - IdleAnimation.FrameWidth / 2,
                                     (int)Position.Y - IdleAnimation.Height,
                                     IdleAnimation.FrameWidth,

@@ -124,9 +124,6 @@ namespace CaveBottom
         {
             get
             {
-                int left = (int)Math.Round(Position.X - sprite.OriginAnimation.X);
-                int top = (int)Math.Round(Position.Y - sprite.OriginAnimation.Y);
-
                 return new Rectangle((int)Position.X - (IdleAnimation.FrameWidth / 2), (int)Position.Y - IdleAnimation.Height, IdleAnimation.FrameWidth, IdleAnimation.Height);
             }
         }

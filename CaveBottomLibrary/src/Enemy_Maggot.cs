@@ -66,9 +66,6 @@ namespace CaveBottom
         {
             get
             {
-                int left = (int)Math.Round(Position.X - sprite.OriginAnimation.X);
-                int top = (int)Math.Round(Position.Y - sprite.OriginAnimation.Y);
-
                 // The same bottom-centred rectangle the other enemies use.
                 return new Rectangle((int)Position.X - (RunAnimation.FrameWidth / 2), (int)Position.Y - RunAnimation.Height, RunAnimation.FrameWidth, RunAnimation.Height);
             }

@@ -44,9 +44,6 @@ namespace CaveBottom
         {
             get
             {
-                int left = (int)Math.Round(Position.X - sprite.OriginAnimation.X);
-                int top = (int)Math.Round(Position.Y - sprite.OriginAnimation.Y);
-
                 // The rectangle is bottom-centred on Position. FrameWidth 30 and Height 20 at
                 // (100, 200) give (85, 180, 30, 20).
                 return new Rectangle((int)Position.X - (IdleAnimation.FrameWidth / 2), (int)Position.Y - IdleAnimation.Height, IdleAnimation.FrameWidth, IdleAnimation.Height);

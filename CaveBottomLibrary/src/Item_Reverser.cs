@@ -41,11 +41,8 @@ namespace CaveBottom
         {
             get
             {
-                int left = (int)Math.Round(Position.X - sprite.OriginAnimation.X);
-                int top = (int)Math.Round(Position.Y - sprite.OriginAnimation.Y);
-
                 // The box is anchored bottom-centre: a 40-wide, 40-high frame at Position (100,
-                // 200) gives X 80..120, Y 160..200. The rounded left and top above are not used.
+                // 200) gives X 80..120, Y 160..200.
                 return new Rectangle((int)Position.X - IdleAnimation.FrameWidth / 2,
                                     (int)Position.Y - IdleAnimation.Height,
                                     IdleAnimation.FrameWidth,
