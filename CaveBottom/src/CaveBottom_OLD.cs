@@ -20,7 +20,7 @@ namespace CaveBottom
         /// </summary>
         private const int tileWidth = 20;
         private const int tileHeight = 20;
-        private const int maxBullets = 10;
+        private const int backgroundTextureCount = 10;
 
         private GraphicsDeviceManager graphics;
         private SpriteBatch spriteBatch;
@@ -51,7 +51,7 @@ namespace CaveBottom
         public System.Collections.Generic.List<Tile> levelTilesInfront = new System.Collections.Generic.List<Tile>();
         public System.Collections.Generic.List<Tile> levelTilesAnimated = new System.Collections.Generic.List<Tile>();
 
-        Texture2D testREC;
+        Texture2D fadeTexture;
 
         //HUD
         SpriteFont fontHUD;
@@ -106,7 +106,7 @@ namespace CaveBottom
 
             // Load fonts
             fontHUD = Content.Load<SpriteFont>("Fonts/FontHUD");
-            testREC = Content.Load<Texture2D>("Sprites/fade");
+            fadeTexture = Content.Load<Texture2D>("Sprites/fade");
             
             localLevel = gameSave.Level;
             localPlayerStartPosX = gameSave.StartPosX;
@@ -123,10 +123,10 @@ namespace CaveBottom
         /// LoadTiles refills that list, which works because they hold a reference to it. firstTime
         /// is not read.
         /// </summary>
-        private void LoadLevel(string levelLoader, int playerPosX, int playerPosY, Global.DoorDirection doorDirection, bool firstTime)
+        private void LoadLevel(string levelName, int playerPosX, int playerPosY, Global.DoorDirection doorDirection, bool firstTime)
         {
             levels = null;
-            levels = Content.Load<Level[]>(levelLoader);
+            levels = Content.Load<Level[]>(levelName);
 
             // Level size in tiles, taken from the first tilemap. All four layers are parsed with
             // these sizes.
@@ -278,10 +278,10 @@ namespace CaveBottom
             foreach (var item in levels[0].Background)
             {
                 // Every slot of the array holds the same background texture. The slot count comes
-                // from maxBullets, so there are 10 slots.
-                Texture2D[] layers = new Texture2D[maxBullets];           
+                // from backgroundTextureCount, so there are 10 slots.
+                Texture2D[] layers = new Texture2D[backgroundTextureCount];           
 
-                for (int i = 0; i < maxBullets; ++i)
+                for (int i = 0; i < backgroundTextureCount; ++i)
                 {
                     layers[i] = Content.Load<Texture2D>("Backgrounds/" + item.TextureString);
                 }

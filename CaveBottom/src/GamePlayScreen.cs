@@ -53,7 +53,7 @@ namespace CaveBottom
 
         private const int tileWidth = 40;
         private const int tileHeight = 40;
-        private const int maxBullets = 10;
+        private const int backgroundTextureCount = 10;
         public int localPlayerStartPosX;
         public int localPlayerStartPosY;
         private float cameraPositionXAxis;
@@ -66,13 +66,13 @@ namespace CaveBottom
         public string localLevel = string.Empty;
         public string startSave;
 
-        private Texture2D testREC;
+        private Texture2D fadeTexture;
         private Texture2D scull;
         private SoundEffect soundParticle;
 
         private SpriteFont fontHUD;
         private SpriteFont fontDeathCount;
-        private Color c = new Color(255, 255, 255, 150);
+        private Color skullColor = new Color(255, 255, 255, 150);
 
         #endregion
 
@@ -117,7 +117,7 @@ namespace CaveBottom
             fontHUD = content.Load<SpriteFont>("Fonts/FontHUD");
             fontDeathCount = content.Load<SpriteFont>("Fonts/FontDeathCount");
 
-            testREC = content.Load<Texture2D>("Sprites/fade");
+            fadeTexture = content.Load<Texture2D>("Sprites/fade");
             scull = content.Load<Texture2D>("Sprites/scull");
 
             soundParticle = content.Load<SoundEffect>("Sound/Effects/particle1");
@@ -171,9 +171,9 @@ namespace CaveBottom
         /// handled separately: it swaps the music on the current level and pushes the end screens
         /// without loading anything.
         /// </summary>
-        private void LoadLevel(string levelLoader,int playerPosX, int playerPosY, Global.DoorDirection doorDirection, bool firstTime)
+        private void LoadLevel(string levelName,int playerPosX, int playerPosY, Global.DoorDirection doorDirection, bool firstTime)
         {
-            if (levelLoader != "Levels/TheEnd")
+            if (levelName != "Levels/TheEnd")
             {
                 // In trial mode, some level targets are redirected to fixed other levels with
                 // fixed start tiles. The stored start position is overwritten as well, so a
@@ -181,57 +181,57 @@ namespace CaveBottom
                 if (Guide.IsTrialMode)
                 {
                     
-                    if (levelLoader == "Levels/TheDeepCave_42")
+                    if (levelName == "Levels/TheDeepCave_42")
                     {
-                        levelLoader = "Levels/TheDeepCave_45";
+                        levelName = "Levels/TheDeepCave_45";
                         playerPosX = 30; 
                         playerPosY = 9;
                         localPlayerStartPosX = 30;
                         localPlayerStartPosY = 9;
                     }
-                    else if (levelLoader == "Levels/TheDeepCave_47")
+                    else if (levelName == "Levels/TheDeepCave_47")
                     {
-                        levelLoader = "Levels/TheDeepCave_60";
+                        levelName = "Levels/TheDeepCave_60";
                         playerPosX = 30;
                         playerPosY = 9;
                         localPlayerStartPosX = 30;
                         localPlayerStartPosY = 9;
                     }
-                    else if (levelLoader == "Levels/TheDeepCave_08")
+                    else if (levelName == "Levels/TheDeepCave_08")
                     {
-                        levelLoader = "Levels/TheDeepCave_30";
+                        levelName = "Levels/TheDeepCave_30";
                         playerPosX = 2;
                         playerPosY = 0;
                         localPlayerStartPosX = 2;
                         localPlayerStartPosY = 0;
                     }
-                    else if (levelLoader == "Levels/TheDeepCave_31")
+                    else if (levelName == "Levels/TheDeepCave_31")
                     {
-                        levelLoader = "Levels/TheDeepCave_38";
+                        levelName = "Levels/TheDeepCave_38";
                         playerPosX = 3;
                         playerPosY = 0;
                         localPlayerStartPosX = 3;
                         localPlayerStartPosY = 0;
                     }
-                    else if (levelLoader == "Levels/TheDeepCave_39")
+                    else if (levelName == "Levels/TheDeepCave_39")
                     {
-                        levelLoader = "Levels/TheDeepCave_67";
+                        levelName = "Levels/TheDeepCave_67";
                         playerPosX = 29;
                         playerPosY = 0;
                         localPlayerStartPosX = 29;
                         localPlayerStartPosY = 0;
                     }
-                    else if (levelLoader == "Levels/TheDeepCave_68")
+                    else if (levelName == "Levels/TheDeepCave_68")
                     {
-                        levelLoader = "Levels/TheDeepCave_72";
+                        levelName = "Levels/TheDeepCave_72";
                         playerPosX = 2;
                         playerPosY = 0;
                         localPlayerStartPosX = 2;
                         localPlayerStartPosY = 0;
                     }
-                    else if (levelLoader == "Levels/TheDeepCave_73")
+                    else if (levelName == "Levels/TheDeepCave_73")
                     {
-                        levelLoader = "Levels/TheDeepCave_80";
+                        levelName = "Levels/TheDeepCave_80";
                         playerPosX = 2;
                         playerPosY = 0;
                         localPlayerStartPosX = 2;
@@ -240,7 +240,7 @@ namespace CaveBottom
                 }
 
                 levels = null;
-                levels = content.Load<Level[]>(levelLoader);
+                levels = content.Load<Level[]>(levelName);
                 levelWidth = levels[0].Tilemap[0].Columns;
                 levelHeight = levels[0].Tilemap[0].Rows;
                 
@@ -574,10 +574,11 @@ namespace CaveBottom
         {
             foreach (Background bg in levels[0].Background)
             {
-                // Loads the same background texture maxBullets (10) times into one array. Repeat
-                // loads of one asset name return the same cached instance from the ContentManager.
-                Texture2D[] tex = new Texture2D[maxBullets];
-                for (int i = 0; i < maxBullets; i++)
+                // Loads the same background texture backgroundTextureCount (10) times into one
+                // array. Repeat loads of one asset name return the same cached instance from the
+                // ContentManager.
+                Texture2D[] tex = new Texture2D[backgroundTextureCount];
+                for (int i = 0; i < backgroundTextureCount; i++)
                 {
                     tex[i] = content.Load<Texture2D>("Backgrounds/" + bg.TextureString);
                 }
@@ -1349,40 +1350,40 @@ namespace CaveBottom
             // Draw order sets the layering: behind tiles, then player, ground, most enemies, front
             // tiles, animated layer, and finally particles, blocks, circles, worms and doors on
             // top.
-            foreach (Tile Da_Tile in levelTilesBehind)
+            foreach (Tile tile in levelTilesBehind)
             {
-                if (levels[0].TileTexture.ContainsKey(Da_Tile.Id))
+                if (levels[0].TileTexture.ContainsKey(tile.Id))
                 {
 
-                    if (!levels[0].TileTexture[Da_Tile.Id].IsAnimated)
+                    if (!levels[0].TileTexture[tile.Id].IsAnimated)
                     {
-                        spriteBatch.Draw(levels[0].TileTexture[Da_Tile.Id].Texture, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].Width, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), new Rectangle(levels[0].TileTexture[Da_Tile.Id].PosX, levels[0].TileTexture[Da_Tile.Id].PosY, levels[0].TileTexture[Da_Tile.Id].Width, levels[0].TileTexture[Da_Tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), Vector2.One, SpriteEffects.None, 0.0f);
+                        spriteBatch.Draw(levels[0].TileTexture[tile.Id].Texture, new Vector2(tile.Position.X * levels[0].TileTexture[tile.Id].Width, tile.Position.Y * levels[0].TileTexture[tile.Id].Height), new Rectangle(levels[0].TileTexture[tile.Id].PosX, levels[0].TileTexture[tile.Id].PosY, levels[0].TileTexture[tile.Id].Width, levels[0].TileTexture[tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), Vector2.One, SpriteEffects.None, 0.0f);
                     }
                     else
                     {
-                        Da_Tile.AniPlayer.PlayAnimation(levels[0].TileTexture[Da_Tile.Id]);
+                        tile.AniPlayer.PlayAnimation(levels[0].TileTexture[tile.Id]);
                         // Animated tiles are placed by FrameWidth, static ones by Width. Each kind
                         // must store its tile size in the field used here.
-                        Da_Tile.AniPlayer.Draw(gameTime, spriteBatch, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].FrameWidth, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), SpriteEffects.None, 0.0f, Color.White, 1);
+                        tile.AniPlayer.Draw(gameTime, spriteBatch, new Vector2(tile.Position.X * levels[0].TileTexture[tile.Id].FrameWidth, tile.Position.Y * levels[0].TileTexture[tile.Id].Height), SpriteEffects.None, 0.0f, Color.White, 1);
                     }
                 }
             }
 
             player.Draw(gameTime, spriteBatch);
 
-            foreach (Tile Da_Tile in levelTilesGround)
+            foreach (Tile tile in levelTilesGround)
             {
-                if (levels[0].TileTexture.ContainsKey(Da_Tile.Id))
+                if (levels[0].TileTexture.ContainsKey(tile.Id))
                 {
 
-                    if (!levels[0].TileTexture[Da_Tile.Id].IsAnimated)
+                    if (!levels[0].TileTexture[tile.Id].IsAnimated)
                     {
-                        spriteBatch.Draw(levels[0].TileTexture[Da_Tile.Id].Texture, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].Width, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), new Rectangle(levels[0].TileTexture[Da_Tile.Id].PosX, levels[0].TileTexture[Da_Tile.Id].PosY, levels[0].TileTexture[Da_Tile.Id].Width, levels[0].TileTexture[Da_Tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), Vector2.One, SpriteEffects.None, 0.0f);
+                        spriteBatch.Draw(levels[0].TileTexture[tile.Id].Texture, new Vector2(tile.Position.X * levels[0].TileTexture[tile.Id].Width, tile.Position.Y * levels[0].TileTexture[tile.Id].Height), new Rectangle(levels[0].TileTexture[tile.Id].PosX, levels[0].TileTexture[tile.Id].PosY, levels[0].TileTexture[tile.Id].Width, levels[0].TileTexture[tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), Vector2.One, SpriteEffects.None, 0.0f);
                     }
                     else
                     {
-                        Da_Tile.AniPlayer.PlayAnimation(levels[0].TileTexture[Da_Tile.Id]);
-                        Da_Tile.AniPlayer.Draw(gameTime, spriteBatch, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].FrameWidth, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), SpriteEffects.None, 0.0f, Color.White, 1);
+                        tile.AniPlayer.PlayAnimation(levels[0].TileTexture[tile.Id]);
+                        tile.AniPlayer.Draw(gameTime, spriteBatch, new Vector2(tile.Position.X * levels[0].TileTexture[tile.Id].FrameWidth, tile.Position.Y * levels[0].TileTexture[tile.Id].Height), SpriteEffects.None, 0.0f, Color.White, 1);
                     }
                 }
             }
@@ -1402,37 +1403,37 @@ namespace CaveBottom
                 enemy.Draw(gameTime, spriteBatch);
             }
 
-            foreach (Tile Da_Tile in levelTilesInfront)
+            foreach (Tile tile in levelTilesInfront)
             {
-                if (levels[0].TileTexture.ContainsKey(Da_Tile.Id))
+                if (levels[0].TileTexture.ContainsKey(tile.Id))
                 {
 
-                    if (!levels[0].TileTexture[Da_Tile.Id].IsAnimated)
+                    if (!levels[0].TileTexture[tile.Id].IsAnimated)
                     {
-                        spriteBatch.Draw(levels[0].TileTexture[Da_Tile.Id].Texture, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].Width, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), new Rectangle(levels[0].TileTexture[Da_Tile.Id].PosX, levels[0].TileTexture[Da_Tile.Id].PosY, levels[0].TileTexture[Da_Tile.Id].Width, levels[0].TileTexture[Da_Tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), Vector2.One, SpriteEffects.None, 0.0f);
+                        spriteBatch.Draw(levels[0].TileTexture[tile.Id].Texture, new Vector2(tile.Position.X * levels[0].TileTexture[tile.Id].Width, tile.Position.Y * levels[0].TileTexture[tile.Id].Height), new Rectangle(levels[0].TileTexture[tile.Id].PosX, levels[0].TileTexture[tile.Id].PosY, levels[0].TileTexture[tile.Id].Width, levels[0].TileTexture[tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), Vector2.One, SpriteEffects.None, 0.0f);
                     }
                     else
                     {
-                        Da_Tile.AniPlayer.PlayAnimation(levels[0].TileTexture[Da_Tile.Id]);
-                        Da_Tile.AniPlayer.Draw(gameTime, spriteBatch, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].FrameWidth, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), SpriteEffects.None, 0.0f, Color.White, 1);
+                        tile.AniPlayer.PlayAnimation(levels[0].TileTexture[tile.Id]);
+                        tile.AniPlayer.Draw(gameTime, spriteBatch, new Vector2(tile.Position.X * levels[0].TileTexture[tile.Id].FrameWidth, tile.Position.Y * levels[0].TileTexture[tile.Id].Height), SpriteEffects.None, 0.0f, Color.White, 1);
                     }
                 }
             }
 
             
-            foreach (Tile Da_Tile in levelTilesAnimated)
+            foreach (Tile tile in levelTilesAnimated)
             {
-                if (levels[0].TileTexture.ContainsKey(Da_Tile.Id))
+                if (levels[0].TileTexture.ContainsKey(tile.Id))
                 {
 
-                    if (!levels[0].TileTexture[Da_Tile.Id].IsAnimated)
+                    if (!levels[0].TileTexture[tile.Id].IsAnimated)
                     {
-                        spriteBatch.Draw(levels[0].TileTexture[Da_Tile.Id].Texture, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].Width, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), new Rectangle(levels[0].TileTexture[Da_Tile.Id].PosX, levels[0].TileTexture[Da_Tile.Id].PosY, levels[0].TileTexture[Da_Tile.Id].Width, levels[0].TileTexture[Da_Tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), Vector2.One, SpriteEffects.None, 0.0f);
+                        spriteBatch.Draw(levels[0].TileTexture[tile.Id].Texture, new Vector2(tile.Position.X * levels[0].TileTexture[tile.Id].Width, tile.Position.Y * levels[0].TileTexture[tile.Id].Height), new Rectangle(levels[0].TileTexture[tile.Id].PosX, levels[0].TileTexture[tile.Id].PosY, levels[0].TileTexture[tile.Id].Width, levels[0].TileTexture[tile.Id].Height), Color.White, 0.0f, new Vector2(0, 0), Vector2.One, SpriteEffects.None, 0.0f);
                     }
                     else
                     {
-                        Da_Tile.AniPlayer.PlayAnimation(levels[0].TileTexture[Da_Tile.Id]);
-                        Da_Tile.AniPlayer.Draw(gameTime, spriteBatch, new Vector2(Da_Tile.Position.X * levels[0].TileTexture[Da_Tile.Id].FrameWidth, Da_Tile.Position.Y * levels[0].TileTexture[Da_Tile.Id].Height), SpriteEffects.None, 0.0f, Color.White, 1);
+                        tile.AniPlayer.PlayAnimation(levels[0].TileTexture[tile.Id]);
+                        tile.AniPlayer.Draw(gameTime, spriteBatch, new Vector2(tile.Position.X * levels[0].TileTexture[tile.Id].FrameWidth, tile.Position.Y * levels[0].TileTexture[tile.Id].Height), SpriteEffects.None, 0.0f, Color.White, 1);
                     }
                 }
             }
@@ -1486,7 +1487,7 @@ namespace CaveBottom
             if (!player.IsAlive)
             {
                 // 45x45 skull source rect scaled 10x, drawn at 150 alpha.
-                spriteBatch.Draw(scull, new Vector2(400, 150), new Rectangle(0, 0, 45, 45), c, 0, new Vector2(0, 0), 10.0f, SpriteEffects.None, 0);
+                spriteBatch.Draw(scull, new Vector2(400, 150), new Rectangle(0, 0, 45, 45), skullColor, 0, new Vector2(0, 0), 10.0f, SpriteEffects.None, 0);
                 spriteBatch.DrawString(fontDeathCount, deathCount, new Vector2(230, 300), Color.Red);
                 spriteBatch.DrawString(fontDeathCount, Global.DeathCount.ToString(),new Vector2(590, 500), Color.Red);
             }
@@ -1572,11 +1573,11 @@ namespace CaveBottom
 
             // Linear scan over every ground tile on each query. The first tile at (x, y) wins, and
             // a missing tile counts as Passable.
-            foreach (Tile Da_Tile in levelTilesGround)
+            foreach (Tile tile in levelTilesGround)
             {
-                if (Da_Tile.Position.X == x && Da_Tile.Position.Y == y)
+                if (tile.Position.X == x && tile.Position.Y == y)
                 {
-                    returnValue = Da_Tile.Collision;
+                    returnValue = tile.Collision;
                     break;
                 }
             }

@@ -153,15 +153,15 @@ namespace CaveBottom
         /// These hold the values between DoSaveGame and SerializeSave, because the save callback
         /// receives only the stream.
         /// </summary>
-        int sY;
-        int sX;
-        string lev;
+        int saveStartY;
+        int saveStartX;
+        string saveLevel;
 
         private void DoSaveGame(int startX, int startY, string level)
         {
-            sY = startY;
-            sX = startX;
-            lev = level;
+            saveStartY = startY;
+            saveStartX = startX;
+            saveLevel = level;
 
             SaveIT();
         }
@@ -184,9 +184,9 @@ namespace CaveBottom
             GameSaveSimple g = new GameSaveSimple();
             g.Name = "Save State 1";
             g.Id = 1;
-            g.StartPosX = sX;
-            g.StartPosY = sY;
-            g.Level = lev;
+            g.StartPosX = saveStartX;
+            g.StartPosY = saveStartY;
+            g.Level = saveLevel;
             // The death count comes from the global, not from the gameplay screen.
             g.DeathCount = Global.DeathCount;
 

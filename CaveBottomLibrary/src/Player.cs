@@ -113,7 +113,7 @@ namespace CaveBottom
         // Our fearless adventurer's current position.
         private Vector2 position;
         private float rotation;
-        // The position of foo at the end of the previous update.
+        // The position of the player at the end of the previous update.
         private float previousBottom;
 
         //Our fearless adventurer's current velocity.
@@ -122,35 +122,35 @@ namespace CaveBottom
         // Content manager for this player.
         private ContentManager theContent;
 
-        // Ground is true if foo is on the ground.
-        // Ground is false if foo is in the air.
+        // Ground is true if the player is on the ground.
+        // Ground is false if the player is in the air.
         public bool isOnGround;
 
-        // Movement is the initial movement direction of foo.
-        // Movement is -1.0f when foo is moving to the left.
-        // Movement is  1.0f when foo is moving to the right.
-        // Movement is  0.0f when foo is not moving.
+        // Movement is the initial movement direction of the player.
+        // Movement is -1.0f when the player is moving to the left.
+        // Movement is  1.0f when the player is moving to the right.
+        // Movement is  0.0f when the player is not moving.
         public float movement;
 
         // This behaves like an on/off switch 
-        // and is active when foo is on the ground.
+        // and is active when the player is on the ground.
         public bool isJumping;
 
-        // Jump is true if foo is currently jumping.
+        // Jump is true if the player is currently jumping.
         private bool wasJumping;
 
-        // jumpTime contains the time foo has been moving upwards when 
+        // jumpTime contains the time the player has been moving upwards when 
         // executing a jumping action.
         public float jumpTime;
 
         // This behave like an on/off switch 
-        // and is active if foo is hit by an enemy.
+        // and is active if the player is hit by an enemy.
         public bool isHurt;
 
-        // Hurt is true if foo has previously been hurt.
+        // Hurt is true if the player has previously been hurt.
         private bool wasHurt;
 
-        // hurtTime is how long until foo can move again.
+        // hurtTime is how long until the player can move again.
         private float hurtTime;
         #endregion
         #region Properties
@@ -440,7 +440,7 @@ namespace CaveBottom
         /// <summary>
         /// Check collision with item "beam stream"
         /// </summary>
-        /// <returns>(-1: nothing/ 0: left/ 1: right)</returns>
+        /// <returns>(-1: nothing/ 0: up/ 1: down)</returns>
         private int CheckItemBeamStreamCollision()
         {
             // -1 means no overlap; it is returned as is for an empty list or when nothing
@@ -474,8 +474,8 @@ namespace CaveBottom
             velocity.X += movement * MoveAcceleration * elapsed;
 
             // Inside a beam stream, gravity, jumping and hurting are all skipped for this frame.
-            int hasItemCollision = CheckItemBeamStreamCollision();
-            if (hasItemCollision == -1)
+            int beamStreamDirection = CheckItemBeamStreamCollision();
+            if (beamStreamDirection == -1)
             {
                 // Clamped in both directions so reversed gravity caps at the same 800.
                 velocity.Y = MathHelper.Clamp(velocity.Y + (GravityAcceleration * (int)Global.reverse * elapsed), -MaxFallSpeed, MaxFallSpeed);
@@ -484,7 +484,7 @@ namespace CaveBottom
                 velocity.Y = DoHurtY(velocity.Y, gameTime);
             }
 
-            else if (hasItemCollision == 0)
+            else if (beamStreamDirection == 0)
             {
                 // Direction 0 pushes toward negative Y: about -58 per frame at 60 updates per
                 // second, capped at 320 either way.
