@@ -244,8 +244,8 @@ namespace CaveBottom
                 if (item.NotVisible)
                 {
                     item.NotVisibleTexture = Content.Load<Texture2D>(item.NotVisibleTextureString);
-                    // Grid cell to pixels. The literal 20 matches tileWidth and tileHeight.
-                    item.Position = new Vector2(item.PosX * 20, item.PosY * 20);
+                    // Grid cell to pixels.
+                    item.Position = new Vector2(item.PosX * tileWidth, item.PosY * tileHeight);
                     item.localBounds = new Rectangle(0, 0, item.doorWidth, item.doorHeight);
                     item.sprite.tile = true;
                     item.Open = true;
@@ -255,7 +255,7 @@ namespace CaveBottom
                 {
                     item.OpenAnimation.Texture = Content.Load<Texture2D>("Sprites/Items/" + item.OpenAnimation.TextureString);
                     item.ClosedAnimation.Texture = Content.Load<Texture2D>("Sprites/Items/" + item.ClosedAnimation.TextureString);
-                    item.Position = new Vector2(item.PosX * 20, item.PosY * 20);
+                    item.Position = new Vector2(item.PosX * tileWidth, item.PosY * tileHeight);
                     item.localBounds = new Rectangle(0, 0, item.doorWidth, item.doorHeight);
                     item.sprite.tile = true;
                     item.Open = false;

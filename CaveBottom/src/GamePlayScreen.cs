@@ -597,7 +597,7 @@ namespace CaveBottom
 
             // Reverse gravity (-1) flips the sprite vertically. Both states also set
             // FlipHorizontally.
-            if ((int)Global.reverse == -1)
+            if (Global.reverse == Global.Reverse.True)
                 player.flip = SpriteEffects.FlipVertically | SpriteEffects.FlipHorizontally;
             else
                 player.flip = SpriteEffects.FlipHorizontally;
@@ -928,7 +928,7 @@ namespace CaveBottom
                         Global.reverse = levels[0].Reverse;
                         LoadPlayer(localPlayerStartPosX, localPlayerStartPosY);
                         // Koska jostain syystä collisio käänsi playerin ylösalaisin.
-                        if ((int)Global.reverse == -1)
+                        if (Global.reverse == Global.Reverse.True)
                             player.flip = SpriteEffects.FlipVertically | SpriteEffects.FlipHorizontally;
                         else
                             player.flip = SpriteEffects.FlipHorizontally;

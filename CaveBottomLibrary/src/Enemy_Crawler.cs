@@ -129,10 +129,10 @@ namespace CaveBottom
                 // With Direction at 1, Position.X 100 and width 40, Xpos is 120, so tileX is
                 // floor(120 / 40) - 1 = 2 and the checks look at tile 3.
                 float Xpos = Position.X + localBounds.Width / 2 * (int)Direction;
-                int tileX = (int)Math.Floor(Xpos / (float)tileWidth) - (int)Direction;
+                int tileX = (int)Math.Floor(Xpos / tileWidth) - (int)Direction;
                 // Position.Y is the feet, so tileY is the row under the feet and tileY - 1 is the
                 // row the body is in.
-                int tileY = (int)Math.Floor(Position.Y / (float)tileHeight);
+                int tileY = (int)Math.Floor(Position.Y / tileHeight);
 
                 // No movement while waiting. The turn happens only when the wait runs out, so
                 // MaxWaitTime must be above zero or the enemy stays at the obstacle without
@@ -140,7 +140,7 @@ namespace CaveBottom
                 if (WaitTime > 0f) //Wait duration of the Enemy if it reaches bumper
                 {
                     //max = Gets the larger one
-                    WaitTime = (float)Math.Max(0.0f, WaitTime - (float)gameTime.ElapsedGameTime.TotalSeconds);
+                    WaitTime = Math.Max(0.0f, WaitTime - (float)gameTime.ElapsedGameTime.TotalSeconds);
 
                     if (WaitTime <= 0f)
                     {

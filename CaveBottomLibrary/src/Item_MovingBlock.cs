@@ -104,15 +104,15 @@ namespace CaveBottom
             // Leading edge: with Direction at 1, Position.X 100 and width 40, Xpos is 120, tileX
             // becomes 2, and the tile checked is 3.
             float Xpos = Position.X + (localBounds.Width / 2) * (int)Direction;
-            int tileX = (int)Math.Floor(Xpos / (float)tileWidth) - (int)Direction;
-            int tileY = (int)Math.Floor(Position.Y / (float)tileHeight);
+            int tileX = (int)Math.Floor(Xpos / tileWidth) - (int)Direction;
+            int tileY = (int)Math.Floor(Position.Y / tileHeight);
 
             // Frozen while waiting and reversed when the wait ends. MaxWaitTime must be above zero
             // or the block never turns.
             if (WaitTime > 0f) //Wait duration of the enemy if it reaches bumper
             {
                 //max = Gets the larger one
-                WaitTime = (float)Math.Max(0.0f, WaitTime - (float)gameTime.ElapsedGameTime.TotalSeconds);
+                WaitTime = Math.Max(0.0f, WaitTime - (float)gameTime.ElapsedGameTime.TotalSeconds);
                 if (WaitTime <= 0f)
                 {
                     //Then Turn Around

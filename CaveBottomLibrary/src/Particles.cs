@@ -69,7 +69,7 @@ namespace CaveBottom
                 }
                 // When the timer runs out, particles stop updating and drawing but stay in the
                 // collection.
-                particleTimer -= (float)1 * elapsed;
+                particleTimer -= elapsed;
             }
         }
 

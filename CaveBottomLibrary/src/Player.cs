@@ -211,7 +211,7 @@ namespace CaveBottom
                 int left = (int)Math.Round(Position.X - sprite.OriginTileTexture.X * 1.0f) + LocalBounds.X;
                 int top = (int)Math.Round(Position.Y - sprite.OriginTileTexture.Y * 1.0f) + LocalBounds.Y;
 
-                return new Rectangle(left, top, (int)((LocalBounds.Width)), (int)(LocalBounds.Height));
+                return new Rectangle(left, top, LocalBounds.Width, LocalBounds.Height);
             }
         }
 
@@ -739,9 +739,9 @@ namespace CaveBottom
             // Get the player's bounding rectangle and find things interacting with it.
             Rectangle bounds = BoundingRectangle;
             // Floor keeps negative coordinates in the right cell: -5 gives -1, not 0.
-            int leftTile = (int)Math.Floor((float)bounds.Left / (float)tileWidth);
+            int leftTile = (int)Math.Floor((float)bounds.Left / tileWidth);
             int rightTile;
-            int topTile = (int)Math.Floor((float)bounds.Top / (float)tileHeight);
+            int topTile = (int)Math.Floor((float)bounds.Top / tileHeight);
             int bottomTile;
 
             // Right and Bottom are exclusive, hence the -1: Left 35 and Right 55 give columns 0 to

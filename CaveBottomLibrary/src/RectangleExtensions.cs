@@ -12,7 +12,7 @@ namespace CaveBottom
         public static Vector2 GetBottomCenter(this Rectangle rect)
         {
             // Width / 2f keeps the half pixel: X 10 and Width 5 give 12.5.
-            return new Vector2(rect.X + rect.Width / 2f, (float)rect.Bottom);
+            return new Vector2(rect.X + rect.Width / 2f, rect.Bottom);
         }
 
         /// <summary>

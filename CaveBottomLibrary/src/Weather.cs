@@ -47,7 +47,7 @@ namespace CaveBottom
             // FrameWidth 40 and Width 160, five copies are drawn 400 pixels apart. The extra copy
             // fills the gap left by the scroll offset.
             int posX = 0;
-            for (int i = 0; i < (AniPlayer.TileTexture.Width / AniPlayer.TileTexture.FrameWidth) + 1; i++)
+            for (int i = 0; i < AniPlayer.TileTexture.FrameCount + 1; i++)
             {
                 AniPlayer.Draw(gameTime, spriteBatch, new Vector2(modulo + posX, 0.0f), SpriteEffects.None, 0, Color.White, 10);
                 posX += scaleFactor;
