@@ -95,11 +95,11 @@ namespace CaveBottom
             {
                 const string message = "Do you want to SAVE your game?";
 
-                MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(message);
+                MessageBoxScreen confirmSaveMessageBox = new MessageBoxScreen(message);
 
-                confirmQuitMessageBox.Accepted += ConfirmSaveMessageBoxAccepted;
+                confirmSaveMessageBox.Accepted += ConfirmSaveMessageBoxAccepted;
 
-                ScreenManager.AddScreen(confirmQuitMessageBox, ControllingPlayer);
+                ScreenManager.AddScreen(confirmSaveMessageBox, ControllingPlayer);
             }
             else
             {
