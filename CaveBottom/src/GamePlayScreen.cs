@@ -883,7 +883,7 @@ namespace CaveBottom
             
             if (player.IsAlive)
             {
-                player.movement = gamePadState.ThumbSticks.Left.X * 1f;
+                player.movement = gamePadState.ThumbSticks.Left.X;
                 // Thumbstick dead zone: below half deflection there is no movement. The D-pad and
                 // keys then override the value with full -1 or 1.
                 if (Math.Abs(player.movement) < 0.5f)

@@ -208,8 +208,8 @@ namespace CaveBottom
             {
                 // Position minus the sprite origin gives the sprite's top-left corner; rounding
                 // keeps the box on whole pixels.
-                int left = (int)Math.Round(Position.X - sprite.OriginTileTexture.X * 1.0f) + LocalBounds.X;
-                int top = (int)Math.Round(Position.Y - sprite.OriginTileTexture.Y * 1.0f) + LocalBounds.Y;
+                int left = (int)Math.Round(Position.X - sprite.OriginTileTexture.X) + LocalBounds.X;
+                int top = (int)Math.Round(Position.Y - sprite.OriginTileTexture.Y) + LocalBounds.Y;
 
                 return new Rectangle(left, top, LocalBounds.Width, LocalBounds.Height);
             }
